@@ -83,7 +83,7 @@ namespace LoseAndFind
             }
             try
             {
-                SmtpClient smtpClient = new SmtpClient("smtp.gmail.com");
+                SmtpClient smtpClient = new SmtpClient();
 
                 Helper.randomCode = GenerateDigitCode(6);
                 smtpClient.UseDefaultCredentials = true;

@@ -8,7 +8,6 @@ using System.Web.Routing;
 using System.Web.Security;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using LoseAndFind.Classes.MyUserControl;
 using LoseAndFind.Classes.Model;
 using LoseAndFind.Classes.NewModel;
 using System.Net.Mail;
@@ -76,7 +75,7 @@ namespace LoseAndFind
             }
             try
             {
-                SmtpClient smtp = new SmtpClient("smtp.gmail.com", 587);
+                SmtpClient smtp = new SmtpClient();
 
                 byte[] randomBytes = new byte[6 * 4];
                 using (RandomNumberGenerator random = RandomNumberGenerator.Create())

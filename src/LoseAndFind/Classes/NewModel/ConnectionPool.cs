@@ -2,6 +2,7 @@ using System;
 using System.Web;
 using MySql.Data.MySqlClient;
 using System.Security.Policy;
+using System.Configuration;
 
 namespace LoseAndFind.Classes.NewModel
 {
@@ -9,11 +10,11 @@ namespace LoseAndFind.Classes.NewModel
     {
         public static MySqlConnection OpenConnection()
         {
-            String host = "203.0.113.10";
-            String database = "loseandfind";
-            string username = "DB_USER";
-            string password = "DB_PASSWORD";
-            string port = "3306";
+            String host = ConfigurationManager.AppSettings["DbHost"];
+            String database = ConfigurationManager.AppSettings["DbName"];
+            string username = ConfigurationManager.AppSettings["DbUser"];
+            string password = ConfigurationManager.AppSettings["DbPassword"];
+            string port = ConfigurationManager.AppSettings["DbPort"];
 
             MySqlConnectionStringBuilder builder = new MySqlConnectionStringBuilder
             {

@@ -288,7 +288,7 @@ namespace LoseAndFind
             }
             try
             {
-                SmtpClient smtpClient = new SmtpClient("smtp.mail.ru");
+                SmtpClient smtpClient = new SmtpClient();
 
                 using (var random = RandomNumberGenerator.Create())
                 {
@@ -508,7 +508,7 @@ namespace LoseAndFind
         {
             try
             {
-                SmtpClient smtpClient = new SmtpClient("smtp.mail.ru");
+                SmtpClient smtpClient = new SmtpClient();
                 smtpClient.UseDefaultCredentials = false;
                 smtpClient.EnableSsl = true;
                 NetworkCredential credential = new NetworkCredential("noreply@mailbox.example", "SMTP_PASSWORD");

@@ -1,0 +1,8 @@
+namespace LoseAndFind.Classes.Model
+{
+    public class LoseOrFind
+    {
+        public int id { get; set; }
+        public string title { get; set; }
+    }
+}

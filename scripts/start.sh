@@ -67,11 +67,8 @@ http {
     }
 }
 CONF
-if [ -f "$run/nginx.pid" ] && kill -0 "$(cat "$run/nginx.pid")" 2>/dev/null; then
-    nginx -c "$run/nginx.conf" -s reload
-else
-    nginx -c "$run/nginx.conf"
-fi
+pkill -f '\.run/nginx\.conf' && sleep 1 || true
+nginx -c "$run/nginx.conf"
 
 # The first request compiles the pages
 for i in $(seq 1 60); do

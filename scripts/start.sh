@@ -6,6 +6,8 @@ root=$(cd "$(dirname "$0")/.." && pwd)
 web="$root/src/LoseAndFind"
 run="$root/.run"
 mkdir -p "$run/mail" "$run/nginx"
+# stops what an earlier start left running
+stop() { pkill -f "$1" || return 0; while pgrep -f "$1" >/dev/null; do sleep 0.2; done; }
 
 packages="mono-devel mono-fastcgi-server4 nginx-light mariadb-server ca-certificates-mono python3-aiosmtpd openssl curl"
 if ! dpkg -s $packages >/dev/null 2>&1; then
@@ -39,11 +41,11 @@ if ! cmp -s "$run/smtp.crt" /usr/local/share/ca-certificates/loseandfind-smtp.cr
     cp "$run/smtp.crt" /usr/local/share/ca-certificates/loseandfind-smtp.crt
     update-ca-certificates >/dev/null 2>&1
 fi
-pkill -f stubs/smtp/smtp_server.py || true
+stop stubs/smtp/smtp_server.py
 nohup /usr/bin/python3 "$root/stubs/smtp/smtp_server.py" 2525 "$run/mail" "$run/smtp.crt" "$run/smtp.key" >"$run/smtp.log" 2>&1 &
 
 # Web: Mono's FastCGI server behind nginx
-pkill -f fastcgi-mono-server4 || true
+stop fastcgi-mono-server4
 nohup fastcgi-mono-server4 /applications=/:"$web" /socket=tcp:127.0.0.1:9000 >"$run/fastcgi.log" 2>&1 &
 cat > "$run/nginx.conf" <<CONF
 worker_processes 1;
@@ -67,7 +69,7 @@ http {
     }
 }
 CONF
-pkill -f '\.run/nginx\.conf' && sleep 1 || true
+stop '\.run/nginx\.conf'
 nginx -c "$run/nginx.conf"
 
 # The first request compiles the pages

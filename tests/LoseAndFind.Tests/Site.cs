@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Text;
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using MySql.Data.MySqlClient;
@@ -27,12 +31,47 @@ namespace LoseAndFind.Tests
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             return await response.Content.ReadAsStringAsync();
         }
+
+        // A page method, as the pages' scripts call it: answers the "d" of {"d": result}.
+        public async Task<JsonElement> Call(string page, string method, object args)
+        {
+            var content = new StringContent(JsonSerializer.Serialize(args), Encoding.UTF8, "application/json");
+            HttpResponseMessage response = await Http.PostAsync("/Pages/" + page + ".aspx/" + method, content);
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            return JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement.GetProperty("d");
+        }
+
+        // A postback of the page's form: its hidden fields, then each control (by id) with its value; follows the redirect.
+        public async Task<HttpResponseMessage> PostBack(string path, string html, params (string id, string value)[] controls)
+        {
+            var fields = Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\"")
+                .ToDictionary(m => m.Groups[1].Value, m => WebUtility.HtmlDecode(m.Groups[2].Value));
+            foreach (var (id, value) in controls)
+            {
+                string name = Regex.Match(html, "name=\"([^\"]*\\$" + id + ")\"").Groups[1].Value;
+                fields[name == "" ? id : name] = value;
+            }
+            return await Http.PostAsync(path, new FormUrlEncodedContent(fields));
+        }
+    }
+
+    // Mail that the SMTP stand-in saved.
+    public static class Mail
+    {
+        // The confirmation code in the newest message to this address.
+        public static string CodeFor(string address)
+        {
+            string message = Directory.GetFiles(Path.Combine(Db.Root, ".run/mail")).OrderByDescending(f => f)
+                .Select(File.ReadAllText).First(m => m.Contains("To: " + address + "\r\n"));
+            string body = Encoding.UTF8.GetString(Convert.FromBase64String(message.Substring(message.IndexOf("\r\n\r\n")).Trim()));
+            return Regex.Match(body, "<b>(\\d{6})</b>").Groups[1].Value;
+        }
     }
 
     // The site's database, with the settings of its Web.config.
     public static class Db
     {
-        static readonly string Root = FindRoot(AppContext.BaseDirectory);
+        public static readonly string Root = FindRoot(AppContext.BaseDirectory);
 
         static string FindRoot(string dir) =>
             File.Exists(Path.Combine(dir, "src/LoseAndFind/Web.config")) ? dir : FindRoot(Path.GetDirectoryName(dir));

@@ -86,7 +86,7 @@ namespace LoseAndFind
                 SmtpClient smtpClient = new SmtpClient();
 
                 Helper.randomCode = GenerateDigitCode(6);
-                smtpClient.UseDefaultCredentials = true;
+                smtpClient.UseDefaultCredentials = false; // Mono не поддерживает true; учётные данные задаются ниже
                 smtpClient.EnableSsl = true;
                 System.Net.NetworkCredential SMTPUserInfo = new System.Net.NetworkCredential(
                     "mailer@mail.example",

@@ -297,7 +297,7 @@ namespace LoseAndFind
                     Helper.randomCode = new string(codeBytes.Select(b => (char)('0' + b % 10)).ToArray());
                 }
 
-                smtpClient.UseDefaultCredentials = true;
+                smtpClient.UseDefaultCredentials = false; // Mono не поддерживает true; учётные данные задаются ниже
                 smtpClient.EnableSsl = true;
                 NetworkCredential credential = new NetworkCredential("noreply@mailbox.example", "SMTP_PASSWORD");
                 smtpClient.Credentials = credential;

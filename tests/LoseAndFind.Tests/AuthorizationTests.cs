@@ -12,6 +12,8 @@ namespace LoseAndFind.Tests
             string login = Guid.NewGuid().ToString("N") + "@example.com";
             Db.AddUser(login, "secret");
             var visitor = new Visitor();
+            await visitor.SignIn(login, "secret");
+            await SettingsTests.SignOut(visitor); // clears where an earlier page asked to come back to
             string page = await visitor.Get("/Pages/Authorization");
 
             Assert.Equal("", (await visitor.Call("Authorization", "CheckAuth", new { loginAuth = login, passwordAuth = "secret" })).GetString());

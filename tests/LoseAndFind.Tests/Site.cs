@@ -41,17 +41,41 @@ namespace LoseAndFind.Tests
             return JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement.GetProperty("d");
         }
 
-        // A postback of the page's form: its hidden fields, then each control (by id) with its value; follows the redirect.
-        public async Task<HttpResponseMessage> PostBack(string path, string html, params (string id, string value)[] controls)
+        // Signs in through the log-in page as a person would; answers where that led.
+        public async Task<string> SignIn(string login, string password)
         {
-            var fields = Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\"")
-                .ToDictionary(m => m.Groups[1].Value, m => WebUtility.HtmlDecode(m.Groups[2].Value));
+            string page = await Get("/Pages/Authorization");
+            Assert.Equal("", (await Call("Authorization", "CheckAuth", new { loginAuth = login, passwordAuth = password })).GetString());
+            var response = await PostBack("/Pages/Authorization", page, ("loginAuth", login), ("passwordAuth", password), ("btnEnter", "Войти"));
+            return response.RequestMessage.RequestUri.PathAndQuery;
+        }
+
+        // The MakeAd form as its script sends it (multipart, each dropdown's index), to MakeAd.aspx/UploadFile or /SaveChangesAdv.
+        public async Task<HttpResponseMessage> SendAd(string method, string title, string address, int type, int breed, byte[] photo)
+        {
+            var form = new MultipartFormDataContent();
+            foreach (var (name, value) in new[] { ("tbTitle", title), ("txtDescription", "Описание " + title), ("tbAddress", address),
+                ("ddlLoseOrFind", "1"), ("ddlType", type.ToString()), ("ddlBreed", breed.ToString()), ("ddlColor", "3"), ("ddlMale", "2"),
+                ("cbIsChipping", "true"), ("cbIsCollar", "false"), ("cbIsCastrated", "true") })
+                form.Add(new StringContent(value), name);
+            if (photo != null) form.Add(new ByteArrayContent(photo), "fileUpload", "photo.png");
+            return await Http.PostAsync("/Pages/MakeAd.aspx/" + method, form);
+        }
+
+        // A postback of the page's form: its hidden fields, then each control (by id) with its value, a string or
+        // a file's bytes; follows the redirect.
+        public async Task<HttpResponseMessage> PostBack(string path, string html, params (string id, object value)[] controls)
+        {
+            var form = new MultipartFormDataContent();
+            foreach (Match hidden in Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                form.Add(new StringContent(WebUtility.HtmlDecode(hidden.Groups[2].Value)), hidden.Groups[1].Value);
             foreach (var (id, value) in controls)
             {
                 string name = Regex.Match(html, "name=\"([^\"]*\\$" + id + ")\"").Groups[1].Value;
-                fields[name == "" ? id : name] = value;
+                if (value is byte[] file) form.Add(new ByteArrayContent(file), name, "photo.png");
+                else form.Add(new StringContent((string)value), name);
             }
-            return await Http.PostAsync(path, new FormUrlEncodedContent(fields));
+            return await Http.PostAsync(path, form);
         }
     }
 
@@ -99,15 +123,20 @@ namespace LoseAndFind.Tests
         public static int AddUser(string login, string password)
         {
             int id = Convert.ToInt32(Scalar("INSERT INTO User (login, password, idRole) VALUES (@l, @p, 1); SELECT LAST_INSERT_ID();", ("@l", login), ("@p", password)));
-            Scalar("INSERT INTO Client VALUES (@id, 'Анна', NOW(), '+79990001122', 1, @img)", ("@id", id), ("@img", Guid.NewGuid().ToString()));
+            string folder = Guid.NewGuid().ToString();
+            Directory.CreateDirectory(Path.Combine(Root, "src/LoseAndFind/Resources/Clients", folder));
+            Scalar("INSERT INTO Client VALUES (@id, 'Анна', NOW(), '+79990001122', 1, @img)", ("@id", id), ("@img", folder));
             return id;
         }
 
-        // An ad with its pet (a dog); answers the ad's id.
+        // An ad with its pet (a dog) and photo; answers the ad's id.
         public static int AddAd(int idClient, string title, int idStatus)
         {
+            string folder = Guid.NewGuid().ToString();
+            Directory.CreateDirectory(Path.Combine(Root, "src/LoseAndFind/Resources/Animals", folder));
+            File.Copy(Path.Combine(Root, "src/LoseAndFind/Resources/picture.png"), Path.Combine(Root, "src/LoseAndFind/Resources/Animals", folder, "photo.png"));
             int id = Convert.ToInt32(Scalar("INSERT INTO Ad (idClient, title, town, image, dataPublication, description, idStatus) " +
-                "VALUES (@c, @t, 'Москва', 'none', NOW(), 'Описание', @s); SELECT LAST_INSERT_ID();", ("@c", idClient), ("@t", title), ("@s", idStatus)));
+                "VALUES (@c, @t, 'Москва', @img, NOW(), 'Описание', @s); SELECT LAST_INSERT_ID();", ("@c", idClient), ("@t", title), ("@img", folder), ("@s", idStatus)));
             Scalar("INSERT INTO Pet VALUES (@id, 2, 1, 3, 1, 1, 0, 1, 1)", ("@id", id));
             return id;
         }

@@ -21,7 +21,7 @@
                         </a>
                         <div><%# Server.HtmlEncode((string)Eval("town")) %></div>
                         <div><%# LoseAndFind.Adv.FormatPublishDateToMinute((DateTime)Eval("dataPublication")) %></div>
-                        <button id="btnAddInLikes" runat="server" type="button" class="heart"></button>
+                        <button id="btnAddInLikes" runat="server" type="button" class="heart" onclick="toggleLike(this)"></button>
                     </div>
                 </ItemTemplate>
             </asp:Repeater>
@@ -36,4 +36,5 @@
             </div>
         </footer>
     </form>
+    <script src="/Scripts/likes.js"></script>
 </asp:Content>

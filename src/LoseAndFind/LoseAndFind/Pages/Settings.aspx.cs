@@ -353,10 +353,7 @@ namespace LoseAndFind
                 var fileName = Guid.NewGuid().ToString();
                 var extension = Path.GetExtension(fileUploadImp.FileName);
                 var FileName = fileName + extension;
-                for (int i = 0; i < fileUploadImp.PostedFiles.Count; i++)
-                {
-                    fileUploadImp.PostedFiles[i].SaveAs(Path.Combine(path, FileName));
-                }
+                fileUploadImp.PostedFile.SaveAs(Path.Combine(path, FileName)); // в Mono нет PostedFiles; файл один
                 Helper.DownloadImageClientBlack(Server);
                 imgClient.ImageUrl = Helper.imagePath;
                 imgClientAccount.ImageUrl = Helper.imagePath;

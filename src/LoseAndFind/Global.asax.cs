@@ -1,6 +1,7 @@
 using System;
 using System.Web;
 using System.Web.Routing;
+using Microsoft.AspNet.FriendlyUrls;
 
 namespace LoseAndFind
 {
@@ -10,6 +11,7 @@ namespace LoseAndFind
         {
             // Адреса без расширения: ~/Pages/Ads -> ~/Pages/Ads.aspx
             RouteTable.Routes.MapPageRoute("Pages", "Pages/{page}", "~/Pages/{page}.aspx");
+            RouteTable.Routes.EnableFriendlyUrls(); // переключатель мобильного вида (ViewSwitcher)
         }
     }
 }

@@ -46,8 +46,10 @@ nohup /usr/bin/python3 "$root/stubs/smtp/smtp_server.py" 2525 "$run/mail" "$run/
 
 # Web: Mono's FastCGI server behind nginx
 stop fastcgi-mono-server4
-nohup fastcgi-mono-server4 /applications=/:"$web" /socket=tcp:127.0.0.1:9000 >"$run/fastcgi.log" 2>&1 &
+rm -f "$run/fastcgi.sock"
+nohup fastcgi-mono-server4 /applications=/:"$web" /socket=unix:"$run/fastcgi.sock" >"$run/fastcgi.log" 2>&1 &
 cat > "$run/nginx.conf" <<CONF
+user root;
 worker_processes 1;
 pid $run/nginx.pid;
 error_log $run/nginx-error.log;
@@ -64,7 +66,7 @@ http {
             include /etc/nginx/fastcgi_params;
             fastcgi_param PATH_INFO "";
             fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
-            fastcgi_pass 127.0.0.1:9000;
+            fastcgi_pass unix:$run/fastcgi.sock;
         }
     }
 }

@@ -32,17 +32,15 @@ GRANT ALL ON \`$db\`.* TO '$user'@'127.0.0.1';
 SQL
 mysql -uroot "$db" < "$web/App_Data/LoseAndFind.sql"
 
-# Mail: the SMTP stand-in with a self-signed certificate for localhost that Mono trusts
-if [ ! -f "$run/smtp.crt" ]; then
+# Mail: the SMTP stand-in, with one self-signed certificate for localhost a machine, which Mono then trusts
+crt=/usr/local/share/ca-certificates/loseandfind-smtp.crt key=/etc/ssl/private/loseandfind-smtp.key
+if [ ! -f "$crt" ] || [ ! -f "$key" ]; then
     openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj /CN=localhost -addext subjectAltName=DNS:localhost \
-        -keyout "$run/smtp.key" -out "$run/smtp.crt" 2>/dev/null
-fi
-if ! cmp -s "$run/smtp.crt" /usr/local/share/ca-certificates/loseandfind-smtp.crt; then
-    cp "$run/smtp.crt" /usr/local/share/ca-certificates/loseandfind-smtp.crt
-    update-ca-certificates >/dev/null 2>&1
+        -keyout "$key" -out "$crt" 2>/dev/null
+    update-ca-certificates --fresh >/dev/null 2>&1
 fi
 stop stubs/smtp/smtp_server.py
-nohup /usr/bin/python3 "$root/stubs/smtp/smtp_server.py" 2525 "$run/mail" "$run/smtp.crt" "$run/smtp.key" >"$run/smtp.log" 2>&1 &
+nohup /usr/bin/python3 "$root/stubs/smtp/smtp_server.py" 2525 "$run/mail" "$crt" "$key" >"$run/smtp.log" 2>&1 &
 
 # Web: Mono's FastCGI server behind nginx
 stop fastcgi-mono-server4

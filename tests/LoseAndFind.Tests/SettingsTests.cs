@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -154,7 +153,7 @@ namespace LoseAndFind.Tests
 
             string message = Directory.GetFiles(Path.Combine(Db.Root, ".run/mail")).Select(File.ReadAllText).Single(m => m.Contains("Reply-To: " + login));
             Assert.Contains("To: \"Lose and Find\" <noreply@mailbox.example>", message);
-            Assert.Contains(question, Encoding.UTF8.GetString(Convert.FromBase64String(message.Substring(message.IndexOf("\r\n\r\n")).Trim())));
+            Assert.Contains(question, Mail.Body(message));
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -87,9 +86,12 @@ namespace LoseAndFind.Tests
         {
             string message = Directory.GetFiles(Path.Combine(Db.Root, ".run/mail")).OrderByDescending(f => f)
                 .Select(File.ReadAllText).First(m => m.Contains("To: " + address + "\r\n"));
-            string body = Encoding.UTF8.GetString(Convert.FromBase64String(message.Substring(message.IndexOf("\r\n\r\n")).Trim()));
-            return Regex.Match(body, "<b>(\\d{6})</b>").Groups[1].Value;
+            return Regex.Match(Body(message), "<b>(\\d{6})</b>").Groups[1].Value;
         }
+
+        // The decoded body of a saved message (Mono sends it in base64).
+        public static string Body(string message) =>
+            Encoding.UTF8.GetString(Convert.FromBase64String(message.Substring(message.IndexOf("\r\n\r\n")).Trim()));
     }
 
     // The site's database, with the settings of its Web.config.
@@ -103,7 +105,9 @@ namespace LoseAndFind.Tests
         static string Setting(string config, string key) =>
             Regex.Match(config, "key=\"" + key + "\" value=\"([^\"]*)\"").Groups[1].Value;
 
-        static string ConnectionString()
+        static readonly string ConnectionString = Build();
+
+        static string Build()
         {
             string config = File.ReadAllText(Path.Combine(Root, "src/LoseAndFind/Web.config"));
             return $"Server={Setting(config, "DbHost")};Port={Setting(config, "DbPort")};Database={Setting(config, "DbName")};" +
@@ -112,7 +116,7 @@ namespace LoseAndFind.Tests
 
         public static object Scalar(string sql, params (string, object)[] parameters)
         {
-            using var connection = new MySqlConnection(ConnectionString());
+            using var connection = new MySqlConnection(ConnectionString);
             connection.Open();
             using var command = new MySqlCommand(sql, connection);
             foreach (var (name, value) in parameters) command.Parameters.AddWithValue(name, value);

@@ -14,10 +14,10 @@ namespace LoseAndFind
 {
     public class MakeAd : Page
     {
-        public static User currentUser;
+        public User currentUser;
 
-        public static Ad ad = new Ad();
-        public static Pet pet = new Pet();
+        public Ad ad = new Ad();
+        public Pet pet = new Pet();
 
         public static List<Classes.Model.Type> types = new List<Classes.Model.Type>();
         public static List<LoseOrFind> loseOrFinds = new List<LoseOrFind>();
@@ -93,6 +93,13 @@ namespace LoseAndFind
 
             currentUser = UserManager.GetUserByLogin(userEmail);
 
+            if (currentUser == null)
+            {
+                Pages.Helper.valueOfPage = "~/Pages/MakeAd";
+                Response.Redirect("~/Pages/Authorization");
+                return;
+            }
+
             if (Request.PathInfo == "/UploadFile")
             {
                 UploadFile();
@@ -101,13 +108,6 @@ namespace LoseAndFind
             if (Request.PathInfo == "/SaveChangesAdv")
             {
                 SaveChangesAdv();
-            }
-
-            if (currentUser == null)
-            {
-                Pages.Helper.valueOfPage = "~/Pages/MakeAd";
-                Response.Redirect("~/Pages/Authorization");
-                return;
             }
 
             ulAuthorization.Visible = false;
@@ -314,7 +314,7 @@ namespace LoseAndFind
         }
 
         [WebMethod]
-        public static void UploadFile()
+        public void UploadFile()
         {
             try
             {
@@ -334,7 +334,7 @@ namespace LoseAndFind
 
                 HttpPostedFile file = HttpContext.Current.Request.Files["fileUpload"];
 
-                if (file != null && file.ContentLength > 0)
+                if (file != null && file.ContentLength > 0 && Pages.Helper.IsImage(file.FileName))
                 {
                     string uploadPath = HttpContext.Current.Server.MapPath("~/Resources/Animals/");
 
@@ -438,8 +438,13 @@ namespace LoseAndFind
         }
 
         [WebMethod]
-        public static void SaveChangesAdv()
+        public void SaveChangesAdv()
         {
+            if (Pages.Helper.ad == null || Pages.Helper.ad.idClient != currentUser.id) // только своё объявление
+            {
+                throw new Exception("Объявление не найдено");
+            }
+
             HttpRequest request = HttpContext.Current.Request;
 
             HttpPostedFile file = HttpContext.Current.Request.Files["fileUpload"];
@@ -457,8 +462,12 @@ namespace LoseAndFind
             bool isChipping = Convert.ToBoolean(request.Form["cbIsChipping"]);
             bool isCastrated = Convert.ToBoolean(request.Form["cbIsCastrated"]);
 
-            if (file != null)
+            if (file != null && file.ContentLength > 0)
             {
+                if (!Pages.Helper.IsImage(file.FileName))
+                {
+                    throw new Exception("Файл не является картинкой");
+                }
                 Pages.Helper.DeleteImageAnimal(HttpContext.Current.Server);
 
                 string uploadPath = HttpContext.Current.Server.MapPath("~/Resources/Animals/");

@@ -37,6 +37,10 @@ namespace LoseAndFind.Tests
             Assert.Equal("Лабрадор", Db.Scalar("SELECT BreedDog.title FROM Ad JOIN Pet ON Pet.id = Ad.id JOIN BreedDog ON BreedDog.id = Pet.idBreed WHERE Ad.title = @t", ("@t", title)));
             string folder = (string)Db.Scalar("SELECT image FROM Ad WHERE title = @t", ("@t", title));
             Assert.Equal("photo.png", Path.GetFileName(Directory.GetFiles(Path.Combine(Db.Root, "src/LoseAndFind/Resources/Animals", folder)).Single()));
+
+            string second = "Кот " + Guid.NewGuid().ToString("N"); // with no description of its own
+            Assert.Equal(HttpStatusCode.OK, (await owner.SendAd("UploadFile", second, "Москва", 2, 1, Photo, "")).StatusCode);
+            Assert.Equal(DBNull.Value, Db.Scalar("SELECT description FROM Ad WHERE title = @t", ("@t", second)));
         }
 
         [Fact]
@@ -46,8 +50,12 @@ namespace LoseAndFind.Tests
             string title = "Без фото " + Guid.NewGuid().ToString("N");
 
             var response = await owner.SendAd("UploadFile", title, "Москва", 2, 1, null);
+            var notAPicture = await owner.SendAd("UploadFile", title, "Москва", 2, 1, Photo, null, "notes.txt");
+            var anonymous = await new Visitor().SendAd("UploadFile", title, "Москва", 2, 1, Photo);
 
             Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
+            Assert.Equal(HttpStatusCode.InternalServerError, notAPicture.StatusCode);
+            Assert.Equal("/Pages/Authorization", anonymous.RequestMessage.RequestUri.AbsolutePath);
             Assert.Equal(0L, Db.Scalar("SELECT COUNT(*) FROM Ad WHERE title = @t", ("@t", title)));
         }
 
@@ -81,6 +89,9 @@ namespace LoseAndFind.Tests
 
             Db.Scalar("UPDATE Ad SET idStatus = 2 WHERE id = @id", ("@id", ad));
             Assert.Contains("Объявление в архиве", await new Visitor().Get("/Pages/Adv?advertisementId=" + ad));
+
+            Directory.Delete(Path.Combine(Db.Root, "src/LoseAndFind/Resources/Clients", (string)Db.Scalar("SELECT image FROM Client WHERE id = @id", ("@id", client))));
+            Assert.Contains("Смотрим", await new Visitor().Get("/Pages/Adv?advertisementId=" + ad)); // the owner's default picture
         }
 
         [Fact]
@@ -111,8 +122,10 @@ namespace LoseAndFind.Tests
             Assert.Contains("value=\"Старый заголовок\"", form);
             Assert.Contains("btnSaveChanges", form);
 
-            var saved = await owner.SendAd("SaveChangesAdv", "Новый заголовок", "Казань", 2, 3, null);
+            var saved = await owner.SendAd("SaveChangesAdv", "Новый заголовок", "Казань", 2, 3, new byte[0]); // no new photo chosen
             Assert.Equal(HttpStatusCode.OK, saved.StatusCode);
+            string folder = (string)Db.Scalar("SELECT image FROM Ad WHERE id = @id", ("@id", ad));
+            Assert.Equal(Photo.Length, new FileInfo(Path.Combine(Db.Root, "src/LoseAndFind/Resources/Animals", folder, "photo.png")).Length);
 
             string html = await owner.Get(path);
             Assert.Contains("Новый заголовок", html);
@@ -126,11 +139,15 @@ namespace LoseAndFind.Tests
         {
             var (owner, client) = await SignedInOwner();
             int ad = Db.AddAd(client, "Архив", 1);
+            int other = Db.AddAd(client, "Другое", 1);
             string path = "/Pages/Adv?advertisementId=" + ad;
 
-            var closed = await (await owner.PostBack(path, await owner.Get(path), ("btnCloseAdv", "Снять с публикации"))).Content.ReadAsStringAsync();
+            string page = await owner.Get(path);
+            await new Visitor().Get("/Pages/Adv?advertisementId=" + other); // someone else looks at another ad meanwhile
+            var closed = await (await owner.PostBack(path, page, ("btnCloseAdv", "Снять с публикации"))).Content.ReadAsStringAsync();
             Assert.Contains("localStorage.setItem('deletionMessage', 'Объявление помещено в архив.'); window.location.href = 'Settings.aspx?section=divMyAds';", closed);
             Assert.Equal(2, Db.Scalar("SELECT idStatus FROM Ad WHERE id = @id", ("@id", ad)));
+            Assert.Equal(1, Db.Scalar("SELECT idStatus FROM Ad WHERE id = @id", ("@id", other)));
 
             await owner.PostBack(path, await owner.Get(path), ("btnBackAdv", "Опубликовать снова"));
             Assert.Equal(1, Db.Scalar("SELECT idStatus FROM Ad WHERE id = @id", ("@id", ad)));

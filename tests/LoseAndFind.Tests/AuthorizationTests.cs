@@ -15,6 +15,8 @@ namespace LoseAndFind.Tests
             await visitor.SignIn(login, "secret");
             await SettingsTests.SignOut(visitor); // clears where an earlier page asked to come back to
             string page = await visitor.Get("/Pages/Authorization");
+            await visitor.PostBack("/Pages/Authorization", page, ("loginAuth", login), ("passwordAuth", "wrong"), ("btnEnter", "Войти"));
+            Assert.Equal("/Pages/Authorization", (await visitor.Http.GetAsync("/Pages/Settings.aspx")).RequestMessage.RequestUri.AbsolutePath);
 
             Assert.Equal("", (await visitor.Call("Authorization", "CheckAuth", new { loginAuth = login, passwordAuth = "secret" })).GetString());
             var response = await visitor.PostBack("/Pages/Authorization", page, ("loginAuth", login), ("passwordAuth", "secret"), ("btnEnter", "Войти"));
@@ -45,6 +47,8 @@ namespace LoseAndFind.Tests
             Assert.False((await visitor.Call("Authorization", "CheckRegSecond", new { tbMail = "x" + login })).GetBoolean());
             Assert.True((await visitor.Call("Authorization", "CheckRegSecond", new { tbMail = login })).GetBoolean());
             Assert.False((await visitor.Call("Authorization", "btnCheckMail_Click", new { tbMail = login, tbCode = "000000x" })).GetBoolean());
+            Assert.False((await visitor.Call("Authorization", "CheckNewPassword", new { tbMail = login, passwordReg = "new" })).GetBoolean());
+            Assert.False((await visitor.Call("Authorization", "btnCheckMail_Click", new { tbMail = "x" + login, tbCode = Mail.CodeFor(login) })).GetBoolean());
             Assert.True((await visitor.Call("Authorization", "btnCheckMail_Click", new { tbMail = login, tbCode = Mail.CodeFor(login) })).GetBoolean());
             Assert.True((await visitor.Call("Authorization", "CheckNewPassword", new { tbMail = login, passwordReg = "new" })).GetBoolean());
 

@@ -67,6 +67,7 @@ namespace LoseAndFind.Tests
             Assert.Equal(login, (await visitor.Call("Settings", "btnChangeMail_Click", new { })).GetString());
             Assert.True((await visitor.Call("Settings", "btnSaveMail_Click", new { tbMailSidebar = newLogin })).GetBoolean());
             Assert.False((await visitor.Call("Settings", "btnCheckMail_Click", new { tbMailSidebar = newLogin, tbCode = "wrong" })).GetBoolean());
+            Assert.False((await visitor.Call("Settings", "btnCheckMail_Click", new { tbMailSidebar = "other" + login, tbCode = Mail.CodeFor(newLogin) })).GetBoolean());
             Assert.Equal(login, Db.Scalar("SELECT login FROM User WHERE id = @id", ("@id", id)));
             Assert.True((await visitor.Call("Settings", "btnCheckMail_Click", new { tbMailSidebar = newLogin, tbCode = Mail.CodeFor(newLogin) })).GetBoolean());
 
@@ -94,6 +95,8 @@ namespace LoseAndFind.Tests
             string folder = (string)Db.Scalar("SELECT image FROM Client WHERE id = @id", ("@id", id));
             byte[] photo = File.ReadAllBytes(Path.Combine(Db.Root, "src/LoseAndFind/Resources/picture.png"));
 
+            await visitor.PostBack("/Pages/Settings.aspx", await visitor.Get("/Pages/Settings.aspx"), ("fileUploadImp", (photo, "notes.txt")), ("btnSavePhotoClient", "Сменить фото"));
+            Assert.Empty(Directory.GetFiles(Path.Combine(Db.Root, "src/LoseAndFind/Resources/Clients", folder)));
             await visitor.PostBack("/Pages/Settings.aspx", await visitor.Get("/Pages/Settings.aspx"), ("fileUploadImp", photo), ("btnSavePhotoClient", "Сменить фото"));
             await visitor.PostBack("/Pages/Settings.aspx", await visitor.Get("/Pages/Settings.aspx"), ("fileUploadImp", photo), ("btnSavePhotoClient", "Сменить фото"));
 

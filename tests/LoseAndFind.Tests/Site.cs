@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
@@ -50,19 +51,20 @@ namespace LoseAndFind.Tests
         }
 
         // The MakeAd form as its script sends it (multipart, each dropdown's index), to MakeAd.aspx/UploadFile or /SaveChangesAdv.
-        public async Task<HttpResponseMessage> SendAd(string method, string title, string address, int type, int breed, byte[] photo)
+        public async Task<HttpResponseMessage> SendAd(string method, string title, string address, int type, int breed, byte[] photo,
+            string description = null, string fileName = "photo.png")
         {
             var form = new MultipartFormDataContent();
-            foreach (var (name, value) in new[] { ("tbTitle", title), ("txtDescription", "Описание " + title), ("tbAddress", address),
+            foreach (var (name, value) in new[] { ("tbTitle", title), ("txtDescription", description ?? "Описание " + title), ("tbAddress", address),
                 ("ddlLoseOrFind", "1"), ("ddlType", type.ToString()), ("ddlBreed", breed.ToString()), ("ddlColor", "3"), ("ddlMale", "2"),
                 ("cbIsChipping", "true"), ("cbIsCollar", "false"), ("cbIsCastrated", "true") })
                 form.Add(new StringContent(value), name);
-            if (photo != null) form.Add(new ByteArrayContent(photo), "fileUpload", "photo.png");
+            if (photo != null) form.Add(new ByteArrayContent(photo), "fileUpload", fileName);
             return await Http.PostAsync("/Pages/MakeAd.aspx/" + method, form);
         }
 
         // A postback of the page's form: its hidden fields, then each control (by id) with its value, a string or
-        // a file's bytes; follows the redirect.
+        // a file's bytes (with its name, or as photo.png); follows the redirect.
         public async Task<HttpResponseMessage> PostBack(string path, string html, params (string id, object value)[] controls)
         {
             var form = new MultipartFormDataContent();
@@ -72,6 +74,7 @@ namespace LoseAndFind.Tests
             {
                 string name = Regex.Match(html, "name=\"([^\"]*\\$" + id + ")\"").Groups[1].Value;
                 if (value is byte[] file) form.Add(new ByteArrayContent(file), name, "photo.png");
+                else if (value is (byte[] bytes, string fileName)) form.Add(new ByteArrayContent(bytes), name, fileName);
                 else form.Add(new StringContent((string)value), name);
             }
             return await Http.PostAsync(path, form);
@@ -123,10 +126,17 @@ namespace LoseAndFind.Tests
             return command.ExecuteScalar();
         }
 
+        // The password as the site keeps it: "salt:hash" in Base64, PBKDF2 with SHA-256.
+        static string Hash(string password)
+        {
+            byte[] salt = RandomNumberGenerator.GetBytes(16);
+            return Convert.ToBase64String(salt) + ":" + Convert.ToBase64String(Rfc2898DeriveBytes.Pbkdf2(password, salt, 10000, HashAlgorithmName.SHA256, 32));
+        }
+
         // A user with a client and no photo, as the registration leaves them; answers the id.
         public static int AddUser(string login, string password)
         {
-            int id = Convert.ToInt32(Scalar("INSERT INTO User (login, password, idRole) VALUES (@l, @p, 1); SELECT LAST_INSERT_ID();", ("@l", login), ("@p", password)));
+            int id = Convert.ToInt32(Scalar("INSERT INTO User (login, password, idRole) VALUES (@l, @p, 1); SELECT LAST_INSERT_ID();", ("@l", login), ("@p", Hash(password))));
             string folder = Guid.NewGuid().ToString();
             Directory.CreateDirectory(Path.Combine(Root, "src/LoseAndFind/Resources/Clients", folder));
             Scalar("INSERT INTO Client VALUES (@id, 'Анна', NOW(), '+79990001122', 1, @img)", ("@id", id), ("@img", folder));

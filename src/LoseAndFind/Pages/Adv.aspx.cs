@@ -14,7 +14,7 @@ namespace LoseAndFind
     public partial class Adv : System.Web.UI.Page
     {
         public static Pet pet;
-        public static LoseAndFind.Classes.Model.Ad ad;
+        public LoseAndFind.Classes.Model.Ad ad;
         public Client client;
         public LoseAndFind.Classes.Model.User currentUser;
         private string userEmail;
@@ -47,13 +47,13 @@ namespace LoseAndFind
             userEmail = HttpContext.Current.User.Identity.Name; // получаем email из куки
             currentUser = UserManager.GetUserByLogin(userEmail);
 
+            Helper.advertisementId = Request.QueryString["advertisementId"];
+            ad = AdManager.GetAdById(Helper.advertisementId);
+            Helper.ad = ad;
+
             // При первом заходе на страницу
             if (!Page.IsPostBack)
             {
-                Helper.advertisementId = Request.QueryString["advertisementId"];
-                ad = AdManager.GetAdById(Helper.advertisementId);
-                Helper.ad = ad;
-
                 divBackAndDelete.Visible = false;
                 divCloseAndEditAd.Visible = false;
                 if (currentUser != null)
@@ -153,7 +153,7 @@ namespace LoseAndFind
         }
 
         // Получение выбранного значения для перехода из диалогового окна с авторизацией
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string btnChangeValueOfPage()
         {
             return Helper.valueOfPage = "~/Pages/Adv?advertisementId=" + Helper.advertisementId;

@@ -19,9 +19,9 @@ namespace LoseAndFind
     public partial class Authorization : System.Web.UI.Page
     {
         public Client client = new Client();
-        public static LoseAndFind.Classes.Model.User currentUser = new LoseAndFind.Classes.Model.User();
+        public LoseAndFind.Classes.Model.User currentUser = new LoseAndFind.Classes.Model.User();
 
-        public static LoseAndFind.Classes.Model.User user = new LoseAndFind.Classes.Model.User();
+        public LoseAndFind.Classes.Model.User user = new LoseAndFind.Classes.Model.User();
 
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -48,22 +48,25 @@ namespace LoseAndFind
         [WebMethod]
         public static string CheckAuth(string loginAuth, string passwordAuth)
         {
-            user.login = loginAuth;
-            LoseAndFind.Classes.Model.User foundUser = UserManager.GetUserByLogin(user.login);
+            LoseAndFind.Classes.Model.User foundUser = UserManager.GetUserByLogin(loginAuth);
             if (foundUser == null)
             {
                 return "Данный пользователь не зарегистрирован";
             }
-            else if (loginAuth != "" && passwordAuth != "" && foundUser.password != passwordAuth)
+            else if (loginAuth != "" && passwordAuth != "" && !UserManager.CheckPassword(passwordAuth, foundUser.password))
             {
                 return "Пароль не верный";
             }
             else return "";
         }
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static bool CheckNewPassword(string tbMail, string passwordReg)
         {
+            if (tbMail != Helper.confirmedMail) // почта не подтверждена кодом
+            {
+                return false;
+            }
             LoseAndFind.Classes.Model.User foundUser = UserManager.GetUserByLogin(tbMail);
             foundUser.password = passwordReg;
             UserManager.UpdateUserPassword(foundUser.id, foundUser.password);
@@ -72,11 +75,10 @@ namespace LoseAndFind
             return true;
         }
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static bool CheckRegSecond(string tbMail)
         {
-            user.login = tbMail;
-            LoseAndFind.Classes.Model.User foundUser = UserManager.GetUserByLogin(user.login);
+            LoseAndFind.Classes.Model.User foundUser = UserManager.GetUserByLogin(tbMail);
             if (foundUser == null)
             {
                 return false;
@@ -86,6 +88,7 @@ namespace LoseAndFind
                 SmtpClient smtpClient = new SmtpClient();
 
                 Helper.randomCode = GenerateDigitCode(6);
+                Helper.codeMail = tbMail;
                 smtpClient.UseDefaultCredentials = false; // Mono не поддерживает true; учётные данные задаются ниже
                 smtpClient.EnableSsl = true;
                 System.Net.NetworkCredential SMTPUserInfo = new System.Net.NetworkCredential(
@@ -129,24 +132,24 @@ namespace LoseAndFind
             return digits.ToString();
         }
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static bool btnCheckMail_Click(string tbMail, string tbCode)
         {
-            if (tbCode != Helper.randomCode.ToUpper()) // не правильный код
+            if (!Helper.IsCodeFor(tbMail, tbCode)) // не правильный код
             {
                 return false;
             }
             else
             {
-                user.login = tbMail;
+                Helper.confirmedMail = tbMail;
                 return true;
             }
         }
 
         public void Enter(object sender, EventArgs e)
         {
-            user = UserManager.GetUserByLogin(user.login);
-            if (user.idRole == 1) // юзер
+            user = UserManager.GetUserByLoginAndPassword(loginAuth.Text, passwordAuth.Text);
+            if (user != null && user.idRole == 1) // юзер
             {
                 FormsAuthentication.SetAuthCookie(loginAuth.Text, false); // add cookie
                 if (Helper.valueOfPage == "~/Pages/Adv?advertisementId=" + Helper.advertisementId)

@@ -8,15 +8,33 @@ namespace LoseAndFind.Pages
 {
     public static class Helper
     {
-        public static string randomCode;
-        public static Ad ad;
-        public static Client client;
-        public static User currentUser;
-        public static AdInLikes adInLikes = new AdInLikes();
-        public static string imagePath;
-        public static string valueOfPage;
-        public static bool pressButton;
-        public static string advertisementId;
+        // Состояние одного посетителя, а не общее для всех: между запросами - в его сессии, в пределах запроса - в HttpContext.Items
+        public static string randomCode { get => (string)Session["randomCode"]; set => Session["randomCode"] = value; }
+        public static string codeMail { get => (string)Session["codeMail"]; set => Session["codeMail"] = value; } // почта, на которую отправлен randomCode
+        public static string confirmedMail { get => (string)Session["confirmedMail"]; set => Session["confirmedMail"] = value; } // почта, подтверждённая кодом
+        public static Ad ad { get => (Ad)Session["ad"]; set => Session["ad"] = value; }
+        public static Client client { get => (Client)Items["client"]; set => Items["client"] = value; }
+        public static User currentUser { get => (User)Items["currentUser"]; set => Items["currentUser"] = value; }
+        public static AdInLikes adInLikes { get => (AdInLikes)Items["adInLikes"]; set => Items["adInLikes"] = value; }
+        public static string imagePath { get => (string)Items["imagePath"]; set => Items["imagePath"] = value; }
+        public static string valueOfPage { get => (string)Session["valueOfPage"]; set => Session["valueOfPage"] = value; }
+        public static bool pressButton { get => Session["pressButton"] as bool? == true; set => Session["pressButton"] = value; }
+        public static string advertisementId { get => (string)Session["advertisementId"]; set => Session["advertisementId"] = value; }
+
+        private static System.Web.SessionState.HttpSessionState Session => HttpContext.Current.Session;
+        private static System.Collections.IDictionary Items => HttpContext.Current.Items;
+
+        // Код верен, только если он отправлен на эту почту
+        public static bool IsCodeFor(string mail, string code)
+        {
+            return randomCode != null && code == randomCode.ToUpper() && mail == codeMail;
+        }
+
+        // Загружать можно только картинки: файлы ложатся в открытую папку Resources
+        public static bool IsImage(string fileName)
+        {
+            return new[] { ".png", ".jpg", ".jpeg", ".gif", ".bmp", ".webp" }.Contains(System.IO.Path.GetExtension(fileName).ToLowerInvariant());
+        }
 
 
         public static void DownloadImageClientWhite(HttpServerUtility Server)
@@ -120,7 +138,7 @@ namespace LoseAndFind.Pages
 
             string newSubfolderImagePath = Server.MapPath("~/Resources/Clients/" + ad.client.image);
 
-            string[] imageFiles = System.IO.Directory.GetFiles(newSubfolderImagePath);
+            string[] imageFiles = System.IO.Directory.Exists(newSubfolderImagePath) ? System.IO.Directory.GetFiles(newSubfolderImagePath) : new string[0];
 
             if (imageFiles.Count() > 0)
             {

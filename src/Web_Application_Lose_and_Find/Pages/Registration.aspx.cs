@@ -24,9 +24,9 @@ namespace LoseAndFind
     public partial class Registration : System.Web.UI.Page
     {
 
-        public static User currentUser = new User();
+        public User currentUser = new User();
         public Client client = new Client();
-        public static User user = new User();
+        public User user = new User();
 
         protected void Page_Init(object sender, EventArgs e)
         {
@@ -63,13 +63,11 @@ namespace LoseAndFind
 
         }
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string CheckRegSecond(string loginReg)
         {
 
-            user.login = loginReg;
-
-            if (UserManager.GetUserByLogin(user.login) != null)
+            if (UserManager.GetUserByLogin(loginReg) != null)
             {
                 return "";
             }
@@ -83,6 +81,7 @@ namespace LoseAndFind
                     random.GetBytes(randomBytes);
                 }
                 Pages.Helper.randomCode = new string(Enumerable.Range(0, 6).Select(i => (char)('0' + BitConverter.ToUInt32(randomBytes, i * 4) % 10)).ToArray());
+                Pages.Helper.codeMail = loginReg;
 
                 smtp.UseDefaultCredentials = false;
                 smtp.EnableSsl = true;
@@ -115,16 +114,16 @@ namespace LoseAndFind
         }
 
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static bool btnCheckMail_Click(string loginReg, string tbCode)
         {
             
-            if (tbCode != Pages.Helper.randomCode.ToUpper())
+            if (!Pages.Helper.IsCodeFor(loginReg, tbCode))
             {
                 return false;
             }
 
-            user.login = loginReg;
+            Pages.Helper.confirmedMail = loginReg;
 
             return true;
 
@@ -132,6 +131,11 @@ namespace LoseAndFind
 
         protected void Reg(Object sender, EventArgs e)
         {
+            if (loginReg.Text != Pages.Helper.confirmedMail)
+            {
+                Response.Write("Почта не подтверждена");
+                return;
+            }
             user.idRole = 1;
             user.login = loginReg.Text;
             user.password = passwordReg.Text;
@@ -155,6 +159,7 @@ namespace LoseAndFind
             catch (Exception ex)
             {
                 Response.Write("Произошла ошибка: " + ex.Message);
+                return;
             }
             client.id = user.id;
             client = ClientManager.RegisterClient(client.id, client.name, client.dateRegistration, client.numberPhone, client.idTypeUser, client.image);

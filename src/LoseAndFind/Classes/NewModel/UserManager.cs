@@ -2,6 +2,8 @@ using LoseAndFind.Classes.Model;
 using MySql.Data.MySqlClient;
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
 
 namespace LoseAndFind.Classes.NewModel
 {
@@ -9,22 +11,11 @@ namespace LoseAndFind.Classes.NewModel
     {
         public static User GetUserByLogin(string login)
         {
-            return GetUser("SELECT * FROM User WHERE login = @Login", login, null);
-        }
-
-        public static User GetUserByLoginAndPassword(string login, string password)
-        {
-            return GetUser("SELECT * FROM User WHERE login = @Login AND password = @Password", login, password);
-        }
-
-        private static User GetUser(string sqlQuery, string login, string password)
-        {
             using (MySqlConnection connection = ConnectionPool.OpenConnection())
             {
-                using (MySqlCommand command = new MySqlCommand(sqlQuery, connection))
+                using (MySqlCommand command = new MySqlCommand("SELECT * FROM User WHERE login = @Login", connection))
                 {
                     command.Parameters.AddWithValue("@Login", login);
-                    command.Parameters.AddWithValue("@Password", password);
 
                     connection.Open();
                     using (MySqlDataReader reader = command.ExecuteReader())
@@ -47,6 +38,37 @@ namespace LoseAndFind.Classes.NewModel
             return null;
         }
 
+        public static User GetUserByLoginAndPassword(string login, string password)
+        {
+            User user = GetUserByLogin(login);
+            return user != null && CheckPassword(password, user.password) ? user : null;
+        }
+
+        // Пароль хранится не открытым текстом, а как "соль:хеш" PBKDF2 (SHA-256) в Base64
+        public static string HashPassword(string password)
+        {
+            byte[] salt = new byte[16];
+            using (RandomNumberGenerator random = RandomNumberGenerator.Create())
+            {
+                random.GetBytes(salt);
+            }
+            return Convert.ToBase64String(salt) + ":" + Convert.ToBase64String(Pbkdf2(password, salt));
+        }
+
+        public static bool CheckPassword(string password, string stored)
+        {
+            string[] parts = stored.Split(':');
+            return parts.Length == 2 && Pbkdf2(password, Convert.FromBase64String(parts[0])).SequenceEqual(Convert.FromBase64String(parts[1]));
+        }
+
+        private static byte[] Pbkdf2(string password, byte[] salt)
+        {
+            using (Rfc2898DeriveBytes pbkdf2 = new Rfc2898DeriveBytes(password, salt, 10000, HashAlgorithmName.SHA256))
+            {
+                return pbkdf2.GetBytes(32);
+            }
+        }
+
         public static User RegisterUser(int idRole, string login, string password)
         {
             string sqlQuery = "INSERT INTO User (idRole, login, password) VALUES (@IdRole, @Login, @Password); SELECT LAST_INSERT_ID();";
@@ -57,7 +79,7 @@ namespace LoseAndFind.Classes.NewModel
                 {
                     command.Parameters.AddWithValue("@IdRole", idRole);
                     command.Parameters.AddWithValue("@Login", login);
-                    command.Parameters.AddWithValue("@Password", password);
+                    command.Parameters.AddWithValue("@Password", HashPassword(password));
                     connection.Open();
                     newId = Convert.ToInt32(command.ExecuteScalar());
                 }
@@ -77,7 +99,7 @@ namespace LoseAndFind.Classes.NewModel
 
         public static bool UpdateUserPassword(int id, string password)
         {
-            return Execute("UPDATE User SET password = @Value WHERE id = @Id", id, password);
+            return Execute("UPDATE User SET password = @Value WHERE id = @Id", id, HashPassword(password));
         }
 
         public static bool UpdateUserLogin(int id, string login)

@@ -21,9 +21,9 @@ namespace LoseAndFind
 {
     public partial class Settings : System.Web.UI.Page
     {
-        public static User currentUser;
-        public static List<AdInLikes> adsInLikes;
-        public static AdInLikes adInLikes;
+        public User currentUser;
+        public List<AdInLikes> adsInLikes;
+        public AdInLikes adInLikes;
         public Client client;
         private string userEmail;
         List<Ad> ads = new List<Ad>();
@@ -169,7 +169,7 @@ namespace LoseAndFind
         public static bool CheckChangePassword(string oldPassword, string newPassword)
         {
             string userEmail = HttpContext.Current.User.Identity.Name;
-            currentUser = UserManager.GetUserByLogin(userEmail);
+            User currentUser = UserManager.GetUserByLogin(userEmail);
 
             User user = currentUser;
             user.password = oldPassword;
@@ -188,7 +188,7 @@ namespace LoseAndFind
         public static bool ChangePassword(string oldPassword, string newPassword)
         {
             string userEmail = HttpContext.Current.User.Identity.Name;
-            currentUser = UserManager.GetUserByLogin(userEmail);
+            User currentUser = UserManager.GetUserByLogin(userEmail);
 
 
             if (CheckChangePassword(oldPassword, newPassword) == false)
@@ -252,7 +252,7 @@ namespace LoseAndFind
         public static string btnChangeName_Click()
         {
             string userEmail = HttpContext.Current.User.Identity.Name;
-            currentUser = UserManager.GetUserByLogin(userEmail);
+            User currentUser = UserManager.GetUserByLogin(userEmail);
             return currentUser.client.name;
         }
 
@@ -260,7 +260,7 @@ namespace LoseAndFind
         public static string btnChangeMail_Click()
         {
             string userEmail = HttpContext.Current.User.Identity.Name;
-            currentUser = UserManager.GetUserByLogin(userEmail);
+            User currentUser = UserManager.GetUserByLogin(userEmail);
             return currentUser.login;
         }
 
@@ -268,7 +268,7 @@ namespace LoseAndFind
         public static bool btnSaveName_Click(string tbNameSidebar)
         {
             string userEmail = HttpContext.Current.User.Identity.Name;
-            currentUser = UserManager.GetUserByLogin(userEmail);
+            User currentUser = UserManager.GetUserByLogin(userEmail);
 
             if (tbNameSidebar.Length < 1)
             {
@@ -279,7 +279,7 @@ namespace LoseAndFind
             return true;
         }
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static bool btnSaveMail_Click(string tbMailSidebar)
         {
             if (tbMailSidebar.Length < 1)
@@ -295,6 +295,7 @@ namespace LoseAndFind
                     byte[] codeBytes = new byte[6];
                     random.GetBytes(codeBytes);
                     Helper.randomCode = new string(codeBytes.Select(b => (char)('0' + b % 10)).ToArray());
+                    Helper.codeMail = tbMailSidebar;
                 }
 
                 smtpClient.UseDefaultCredentials = false; // Mono не поддерживает true; учётные данные задаются ниже
@@ -323,12 +324,12 @@ namespace LoseAndFind
             }
         }
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static bool btnCheckMail_Click(string tbMailSidebar, string tbCode)
         {
             string userEmail = HttpContext.Current.User.Identity.Name;
-            currentUser = UserManager.GetUserByLogin(userEmail);
-            if (tbCode != Helper.randomCode.ToUpper())
+            User currentUser = UserManager.GetUserByLogin(userEmail);
+            if (!Helper.IsCodeFor(tbMailSidebar, tbCode))
             {
                 return false;
             }
@@ -346,7 +347,7 @@ namespace LoseAndFind
 
             var path = Server.MapPath("~/Resources/Clients/") + currentUser.client.image;
 
-            if (fileUploadImp.HasFile)
+            if (fileUploadImp.HasFile && Helper.IsImage(fileUploadImp.FileName))
             {
                 Helper.DeleteImageClient(Server);
 
@@ -365,14 +366,14 @@ namespace LoseAndFind
         public static bool btnAddInLikes_Click(int adId)
         {
             string userEmail = HttpContext.Current.User.Identity.Name;
-            currentUser = UserManager.GetUserByLogin(userEmail);
+            User currentUser = UserManager.GetUserByLogin(userEmail);
 
             if (currentUser == null)
             {
                 return false;
             }
 
-            adInLikes = AdInLikesManager.GetAdInLikesById(currentUser.id, adId);
+            AdInLikes adInLikes = AdInLikesManager.GetAdInLikesById(currentUser.id, adId);
 
             if (adInLikes == null)
             {

@@ -67,6 +67,9 @@ namespace LoseAndFind.Tests
             var visitor = new Visitor();
 
             Assert.Equal("/Pages/Authorization", (await visitor.Http.GetAsync("/Pages/MakeAd")).RequestMessage.RequestUri.AbsolutePath);
+            string otherLogin = "other" + login; // who logs in meanwhile is not sent there
+            Db.AddUser(otherLogin, "secret");
+            Assert.Equal("/Pages/Ads", await new Visitor().SignIn(otherLogin, "secret"));
             Assert.Equal("/Pages/MakeAd", await visitor.SignIn(login, "secret"));
         }
 

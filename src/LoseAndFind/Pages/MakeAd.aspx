@@ -1,4 +1,4 @@
-<%@ Page Title="Подать объявление" Language="C#" MasterPageFile="~/Pages/Site.Master" AutoEventWireup="true" Inherits="LoseAndFind.MakeAd" %>
+<%@ Page Title="Подать объявление" Language="C#" MasterPageFile="~/Pages/Site.Master" AutoEventWireup="true" CodeBehind="MakeAd.aspx.cs" Inherits="LoseAndFind.MakeAd" %>
 <asp:Content ID="BodyContent" ContentPlaceHolderID="MainContent" runat="server">
     <form id="MakeAdForm" runat="server" enctype="multipart/form-data">
         <header>

@@ -166,23 +166,23 @@ namespace LoseAndFind
             DateTime today = now.Date;
             DateTime yesterday = now.Date.AddDays(-1);
 
-            string timeFormatMinusOne = "HH:mm"; // Формат времени
+            string timeFormat = "HH:mm"; // Формат времени
 
             if (publishDateTime.Date == today)
             {
-                return "Сегодня, " + publishDateTime.ToString(timeFormatMinusOne);
+                return "Сегодня, " + publishDateTime.ToString(timeFormat);
             }
             else if (publishDateTime.Date == yesterday)
             {
-                return "Вчера, " + publishDateTime.ToString(timeFormatMinusOne);
+                return "Вчера, " + publishDateTime.ToString(timeFormat);
             }
             else if (publishDateTime.Year == now.Year)
             {
-                return publishDateTime.ToString("dd MMMM", new CultureInfo("ru-RU")) + ", " + publishDateTime.ToString(timeFormatMinusOne);
+                return publishDateTime.ToString("dd MMMM", new CultureInfo("ru-RU")) + ", " + publishDateTime.ToString(timeFormat);
             }
             else
             {
-                return publishDateTime.ToString("dd MMMM yyyy года", new CultureInfo("ru-RU")) + ", " + publishDateTime.ToString(timeFormatMinusOne);
+                return publishDateTime.ToString("dd MMMM yyyy года", new CultureInfo("ru-RU")) + ", " + publishDateTime.ToString(timeFormat);
             }
         }
 

@@ -37,8 +37,8 @@ namespace LoseAndFind
             ulAuthorization.Visible = true;
             imageAClient.Visible = false;
 
-            var checkUser = HttpContext.Current.User.Identity.Name; // получаем логин из куки
-            currentUser = UserManager.GetUserByLogin(checkUser);
+            var login = HttpContext.Current.User.Identity.Name; // получаем логин из куки
+            currentUser = UserManager.GetUserByLogin(login);
             if (currentUser != null)
             {
                 Response.Redirect("~/Pages/Ads");
@@ -91,15 +91,15 @@ namespace LoseAndFind
                 Helper.codeMail = tbMail;
                 smtpClient.UseDefaultCredentials = false; // Mono не поддерживает true; учётные данные задаются ниже
                 smtpClient.EnableSsl = true;
-                System.Net.NetworkCredential SMTPUserInfo = new System.Net.NetworkCredential(
+                System.Net.NetworkCredential credential = new System.Net.NetworkCredential(
                     "mailer@mail.example",
                     "YOUR_SMTP_APP_PASSWORD");
-                smtpClient.Credentials = SMTPUserInfo;
+                smtpClient.Credentials = credential;
                 MailAddress from = new MailAddress("mailer@mail.example", "Lose and Find");
                 MailAddress to = new MailAddress(tbMail, "");
                 MailMessage message = new MailMessage(from, to);
-                MailAddress ReplyTo = new MailAddress("mailer@mail.example");
-                message.ReplyToList.Add(ReplyTo);
+                MailAddress replyTo = new MailAddress("mailer@mail.example");
+                message.ReplyToList.Add(replyTo);
                 message.Subject = "Подтверждение почты";
                 message.SubjectEncoding = System.Text.Encoding.UTF8;
                 message.Body = "Код подтверждения: <b>" + Helper.randomCode.ToUpper() + "</b>";

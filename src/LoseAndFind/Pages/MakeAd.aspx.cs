@@ -60,8 +60,8 @@ namespace LoseAndFind
         protected void Page_Load(object sender, EventArgs e)
 
         {
-            var ua = Context.Request.Browser;
-            if (ua.IsMobileDevice)
+            var browser = Context.Request.Browser;
+            if (browser.IsMobileDevice)
             {
                 Page.Items["DeviceType"] = "mobile";
 
@@ -196,11 +196,11 @@ namespace LoseAndFind
                 ddlMale.SelectedIndex = Pages.Helper.ad.pet.idMale;
 
                 string folderPath = Server.MapPath("~/Resources/Animals/" + Pages.Helper.ad.image);
-                var imagesFile = System.IO.Directory.GetFiles(folderPath);
+                var imageFiles = System.IO.Directory.GetFiles(folderPath);
 
-                if (imagesFile.Count() > 0)
+                if (imageFiles.Count() > 0)
                 {
-                    var firstImage = imagesFile[0];
+                    var firstImage = imageFiles[0];
 
                     imgAnimalChange.ImageUrl = $"/Resources/Animals/{Pages.Helper.ad.image}/{System.IO.Path.GetFileName(firstImage)}";
                 }

@@ -30,8 +30,8 @@ namespace LoseAndFind
 
         protected void Page_Init(object sender, EventArgs e)
         {
-            List<TypeUser> typeUser = UserManager.GetTypesUser();
-            foreach (TypeUser type in typeUser)
+            List<TypeUser> typesUser = UserManager.GetTypesUser();
+            foreach (TypeUser type in typesUser)
             {
                 cbTypeUser.Items.Add(type.title);
             }
@@ -87,17 +87,17 @@ namespace LoseAndFind
                 smtp.EnableSsl = true;
                 smtp.Timeout = 10000;
 
-                NetworkCredential myCreadentials = new NetworkCredential("mailer@mail.example", "<SMTP_PASSWORD>");
+                NetworkCredential credential = new NetworkCredential("mailer@mail.example", "<SMTP_PASSWORD>");
 
-                smtp.Credentials = myCreadentials;
+                smtp.Credentials = credential;
 
                 MailAddress fromMail = new MailAddress("mailer@mail.example", "Lose and Find");
                 MailAddress toMail = new MailAddress(loginReg, "");
 
                 MailMessage message = new MailMessage(fromMail, toMail);
 
-                MailAddress replySander = new MailAddress("mailer@mail.example");
-                message.ReplyToList.Add(replySander);
+                MailAddress replyTo = new MailAddress("mailer@mail.example");
+                message.ReplyToList.Add(replyTo);
                 message.Subject = "Подтверждение почты";
                 message.SubjectEncoding = Encoding.UTF8;
                 message.Body = "Код подтверждения: <b>" + Pages.Helper.randomCode.ToUpper() + "</b>";

@@ -227,19 +227,19 @@ namespace LoseAndFind
             DateTime today = currentTime.Date;
             DateTime yesterday = currentTime.Date.AddDays(-1);
 
-            string formattedDate = "HH:mm";
+            string timeFormat = "HH:mm";
 
             if (publishDateTime.Date == today)
             {
-                return "Сегодня, " + publishDateTime.ToString(formattedDate);
+                return "Сегодня, " + publishDateTime.ToString(timeFormat);
             }
             else if (publishDateTime.Date == yesterday)
             {
-                return "Вчера, " + publishDateTime.ToString(formattedDate);
+                return "Вчера, " + publishDateTime.ToString(timeFormat);
             }
             else if (publishDateTime.Year == currentTime.Year)
             {
-                return publishDateTime.ToString("dd MMMM", russianCulture) + ", " + publishDateTime.ToString(formattedDate);
+                return publishDateTime.ToString("dd MMMM", russianCulture) + ", " + publishDateTime.ToString(timeFormat);
             }
             else
             {
@@ -353,8 +353,8 @@ namespace LoseAndFind
 
                 var fileName = Guid.NewGuid().ToString();
                 var extension = Path.GetExtension(fileUploadImp.FileName);
-                var FileName = fileName + extension;
-                fileUploadImp.PostedFile.SaveAs(Path.Combine(path, FileName)); // в Mono нет PostedFiles; файл один
+                var fileNameWithExtension = fileName + extension;
+                fileUploadImp.PostedFile.SaveAs(Path.Combine(path, fileNameWithExtension)); // в Mono нет PostedFiles; файл один
                 Helper.DownloadImageClientBlack(Server);
                 imgClient.ImageUrl = Helper.imagePath;
                 imgClientAccount.ImageUrl = Helper.imagePath;

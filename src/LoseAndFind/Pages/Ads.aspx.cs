@@ -9,7 +9,7 @@ namespace LoseAndFind
 {
     public partial class Ads : System.Web.UI.Page
     {
-        public LoseAndFind.Classes.Model.User currentUser;
+        public User currentUser;
         private string userEmail;
 
         protected void Page_Load(object sender, EventArgs e)

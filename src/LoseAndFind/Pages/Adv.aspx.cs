@@ -14,9 +14,9 @@ namespace LoseAndFind
     public partial class Adv : System.Web.UI.Page
     {
         public static Pet pet;
-        public LoseAndFind.Classes.Model.Ad ad;
+        public Ad ad;
         public Client client;
-        public LoseAndFind.Classes.Model.User currentUser;
+        public User currentUser;
         private string userEmail;
 
         protected void Page_Load(object sender, EventArgs e)
@@ -204,8 +204,7 @@ namespace LoseAndFind
             if (!string.IsNullOrWhiteSpace(house)) addressParts.Add(house);
 
             // Соединяем части через запятую и возвращаем
-            string result = string.Join(", ", addressParts);
-            return result;
+            return string.Join(", ", addressParts);
         }
 
         // Методы с кнопок

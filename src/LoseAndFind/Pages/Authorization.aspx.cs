@@ -19,9 +19,9 @@ namespace LoseAndFind
     public partial class Authorization : System.Web.UI.Page
     {
         public Client client = new Client();
-        public LoseAndFind.Classes.Model.User currentUser = new LoseAndFind.Classes.Model.User();
+        public User currentUser = new User();
 
-        public LoseAndFind.Classes.Model.User user = new LoseAndFind.Classes.Model.User();
+        public User user = new User();
 
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -48,7 +48,7 @@ namespace LoseAndFind
         [WebMethod]
         public static string CheckAuth(string loginAuth, string passwordAuth)
         {
-            LoseAndFind.Classes.Model.User foundUser = UserManager.GetUserByLogin(loginAuth);
+            User foundUser = UserManager.GetUserByLogin(loginAuth);
             if (foundUser == null)
             {
                 return "Данный пользователь не зарегистрирован";
@@ -67,7 +67,7 @@ namespace LoseAndFind
             {
                 return false;
             }
-            LoseAndFind.Classes.Model.User foundUser = UserManager.GetUserByLogin(tbMail);
+            User foundUser = UserManager.GetUserByLogin(tbMail);
             foundUser.password = passwordReg;
             UserManager.UpdateUserPassword(foundUser.id, foundUser.password);
 
@@ -78,7 +78,7 @@ namespace LoseAndFind
         [WebMethod(EnableSession = true)]
         public static bool CheckRegSecond(string tbMail)
         {
-            LoseAndFind.Classes.Model.User foundUser = UserManager.GetUserByLogin(tbMail);
+            User foundUser = UserManager.GetUserByLogin(tbMail);
             if (foundUser == null)
             {
                 return false;
@@ -91,7 +91,7 @@ namespace LoseAndFind
                 Helper.codeMail = tbMail;
                 smtpClient.UseDefaultCredentials = false; // Mono не поддерживает true; учётные данные задаются ниже
                 smtpClient.EnableSsl = true;
-                System.Net.NetworkCredential credential = new System.Net.NetworkCredential(
+                NetworkCredential credential = new NetworkCredential(
                     "mailer@mail.example",
                     "YOUR_SMTP_APP_PASSWORD");
                 smtpClient.Credentials = credential;

@@ -58,7 +58,6 @@ namespace LoseAndFind
         protected Image imgClientFooter;
 
         protected void Page_Load(object sender, EventArgs e)
-
         {
             var browser = Context.Request.Browser;
             if (browser.IsMobileDevice)
@@ -135,7 +134,7 @@ namespace LoseAndFind
                 }
             }
 
-            if (!IsPostBack && Pages.Helper.pressButton == true)
+            if (!IsPostBack && Pages.Helper.pressButton)
             {
                 btnMakeAd.Visible = false;
                 btnSaveChanges.Visible = true;
@@ -152,7 +151,6 @@ namespace LoseAndFind
                 {
                     ddlColor.Items.Add(new ListItem(c.title));
                 }
-                //ad
                 tbTitle.Text = Pages.Helper.ad.title;
 
                 ddlLoseOrFind.SelectedIndex = Pages.Helper.ad.pet.idLoseOrFind;
@@ -241,7 +239,6 @@ namespace LoseAndFind
         public static object GetDropdownData(int type)
         {
             List<object> ddl = new List<object>();
-            List<object> colorValueTitles = new List<object>();
             List<object> maleValueTitles = new List<object>();
 
             if (type == 1)
@@ -296,21 +293,19 @@ namespace LoseAndFind
                 title = "Добавить свою породу"
             });
 
-            List<Color> colors = UserManager.GetColors().ToList();
+            List<Color> colors = UserManager.GetColors();
             var colorValueTitle = colors.Select(color => new
             {
                 value = color.title,
                 title = color.title,
             }).ToList();
 
-            var response = new
+            return new
             {
                 ddl,
                 colorValueTitle,
                 maleValueTitles,
             };
-
-            return response;
         }
 
         [WebMethod]

@@ -68,7 +68,7 @@ namespace LoseAndFind
 
             if (currentUser == null)
             {
-                string url = HttpContext.Current.Request.Url.AbsoluteUri.ToString();
+                string url = HttpContext.Current.Request.Url.AbsoluteUri;
                 switch (url)
                 {
                     case "https://m.petboard.example/Pages/Settings.aspx?section=divBells":
@@ -171,10 +171,7 @@ namespace LoseAndFind
             string userEmail = HttpContext.Current.User.Identity.Name;
             User currentUser = UserManager.GetUserByLogin(userEmail);
 
-            User user = currentUser;
-            user.password = oldPassword;
-
-            user = UserManager.GetUserByLoginAndPassword(user.login, user.password);
+            User user = UserManager.GetUserByLoginAndPassword(currentUser.login, oldPassword);
             if (user == null)
             {
                 return false;
@@ -191,7 +188,7 @@ namespace LoseAndFind
             User currentUser = UserManager.GetUserByLogin(userEmail);
 
 
-            if (CheckChangePassword(oldPassword, newPassword) == false)
+            if (!CheckChangePassword(oldPassword, newPassword))
             {
                 return false;
             }
@@ -215,8 +212,7 @@ namespace LoseAndFind
         {
             CultureInfo russianCulture = new CultureInfo("ru-RU");
 
-            string formattedDate = publishDateTime.ToString("d MMMM yyyy", russianCulture);
-            return formattedDate;
+            return publishDateTime.ToString("d MMMM yyyy", russianCulture);
         }
 
         //Перевод даты в формат "Сегодня, 15:47"
@@ -243,7 +239,7 @@ namespace LoseAndFind
             }
             else
             {
-                return publishDateTime.ToString("dd MMMM yyyy года", russianCulture) ?? "";
+                return publishDateTime.ToString("dd MMMM yyyy года", russianCulture);
             }
 
         }
@@ -381,12 +377,12 @@ namespace LoseAndFind
 
                 adInLikes.idClient = currentUser.id;
                 adInLikes.idAd = adId;
-                AdInLikesManager.SaveAdInLikes(adInLikes.idClient, adInLikes.idAd = adId);
+                AdInLikesManager.SaveAdInLikes(adInLikes.idClient, adInLikes.idAd);
                 return true;
             }
             else
             {
-                AdInLikesManager.RemoveAdInLikes(adInLikes.idClient, adInLikes.idAd = adId);
+                AdInLikesManager.RemoveAdInLikes(adInLikes.idClient, adInLikes.idAd);
                 return false;
             }
         }
@@ -402,7 +398,6 @@ namespace LoseAndFind
             Ad ad = (Ad)e.Item.DataItem;
 
 
-            adInLikes = new AdInLikes();
             adInLikes = AdInLikesManager.GetAdInLikesById(currentUser.id, ad.id);
 
 

@@ -26,7 +26,7 @@ namespace LoseAndFind.Classes.NewModel
                     command.Parameters.AddWithValue("@Region", region);
                     command.Parameters.AddWithValue("@Street", street);
                     command.Parameters.AddWithValue("@House", house);
-                    command.Parameters.AddWithValue("DataPublication", dataPublication);
+                    command.Parameters.AddWithValue("@DataPublication", dataPublication);
                     command.Parameters.AddWithValue("@Description", description);
                     command.Parameters.AddWithValue("@IdStatus", idStatus);
                     connection.Open();
@@ -193,8 +193,7 @@ namespace LoseAndFind.Classes.NewModel
             {
                 using (MySqlCommand command = new MySqlCommand(sqlQuery, connection))
                 {
-                    int newInt = int.Parse(advertisementId);
-                    command.Parameters.AddWithValue("@Id", newInt);
+                    command.Parameters.AddWithValue("@Id", int.Parse(advertisementId));
 
                     connection.Open();
                     using (MySqlDataReader reader = command.ExecuteReader())

@@ -69,7 +69,7 @@ namespace LoseAndFind.Classes.NewModel
                                 idTypeUser = reader.GetInt32(reader.GetOrdinal("idTypeUser")),
                                 image = reader.GetString(reader.GetOrdinal("image"))
                             };
-                            client.typeUser = ClientManager.GetTypeUserById(client.idTypeUser);
+                            client.typeUser = GetTypeUserById(client.idTypeUser);
                             return client;
                         }
                     }

@@ -28,9 +28,7 @@ namespace LoseAndFind.Classes.NewModel
                 MaximumPoolSize = 50
             };
 
-            string connectionString = builder.ConnectionString;
-            MySqlConnection connection = new MySqlConnection(connectionString);
-            return connection;
+            return new MySqlConnection(builder.ConnectionString);
         }
 
         public static void CloseConnection(MySqlConnection connection)

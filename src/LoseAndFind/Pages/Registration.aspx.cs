@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.Design;
 using System.IO;
 using System.Linq;
 using System.Web;
@@ -14,7 +13,6 @@ using System.Net.Mail;
 using System.Net;
 using System.Text;
 using System.Data;
-using System.Data.SqlClient;
 using System.Security.Cryptography;
 using System.Web.Services;
 using System.Web.UI.HtmlControls;

@@ -1,9 +1,6 @@
 using LoseAndFind.Classes.Model;
 using MySql.Data.MySqlClient;
 using System;
-using System.Data.SqlClient;
-using System.Security.Cryptography;
-using System.Text;
 
 namespace LoseAndFind.Classes.NewModel
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Web;
 using MySql.Data.MySqlClient;
-using System.Security.Policy;
 using System.Configuration;
 
 namespace LoseAndFind.Classes.NewModel

@@ -54,6 +54,7 @@ namespace LoseAndFind
             // При первом заходе на страницу
             if (!Page.IsPostBack)
             {
+                if (ad == null) Response.Redirect("~/Pages/Ads"); // объявления с таким id нет
                 divBackAndDelete.Visible = false;
                 divCloseAndEditAd.Visible = false;
                 if (currentUser != null)

@@ -68,6 +68,10 @@ namespace LoseAndFind
                 return false;
             }
             User foundUser = UserManager.GetUserByLogin(tbMail);
+            if (foundUser == null)
+            {
+                return false;
+            }
             foundUser.password = passwordReg;
             UserManager.UpdateUserPassword(foundUser.id, foundUser.password);
 
@@ -85,7 +89,7 @@ namespace LoseAndFind
             }
             try
             {
-                SmtpClient smtpClient = new SmtpClient();
+                using SmtpClient smtpClient = new SmtpClient();
 
                 Helper.randomCode = GenerateDigitCode(6);
                 Helper.codeMail = tbMail;
@@ -97,7 +101,7 @@ namespace LoseAndFind
                 smtpClient.Credentials = credential;
                 MailAddress from = new MailAddress("mailer@mail.example", "Lose and Find");
                 MailAddress to = new MailAddress(tbMail, "");
-                MailMessage message = new MailMessage(from, to);
+                using MailMessage message = new MailMessage(from, to);
                 MailAddress replyTo = new MailAddress("mailer@mail.example");
                 message.ReplyToList.Add(replyTo);
                 message.Subject = "Подтверждение почты";

@@ -71,7 +71,7 @@ namespace LoseAndFind
             }
             try
             {
-                SmtpClient smtp = new SmtpClient();
+                using SmtpClient smtp = new SmtpClient();
 
                 byte[] randomBytes = new byte[6 * 4];
                 using (RandomNumberGenerator random = RandomNumberGenerator.Create())
@@ -92,7 +92,7 @@ namespace LoseAndFind
                 MailAddress fromMail = new MailAddress("mailer@mail.example", "Lose and Find");
                 MailAddress toMail = new MailAddress(loginReg, "");
 
-                MailMessage message = new MailMessage(fromMail, toMail);
+                using MailMessage message = new MailMessage(fromMail, toMail);
 
                 MailAddress replyTo = new MailAddress("mailer@mail.example");
                 message.ReplyToList.Add(replyTo);

@@ -284,7 +284,7 @@ namespace LoseAndFind
             }
             try
             {
-                SmtpClient smtpClient = new SmtpClient();
+                using SmtpClient smtpClient = new SmtpClient();
 
                 using (var random = RandomNumberGenerator.Create())
                 {
@@ -300,7 +300,7 @@ namespace LoseAndFind
                 smtpClient.Credentials = credential;
                 MailAddress from = new MailAddress("noreply@mailbox.example", "Lose and Find");
                 MailAddress to = new MailAddress(tbMailSidebar, "");
-                MailMessage message = new MailMessage(from, to);
+                using MailMessage message = new MailMessage(from, to);
 
                 MailAddress replyTo = new MailAddress("noreply@mailbox.example");
                 message.ReplyToList.Add(replyTo);

@@ -187,6 +187,10 @@ namespace LoseAndFind.Classes.NewModel
 
         public static Ad GetAdById(String advertisementId)
         {
+            if (!int.TryParse(advertisementId, out _)) // id нет или это не число: такого объявления нет
+            {
+                return null;
+            }
             string sqlQuery = "SELECT * FROM Ad WHERE id = @Id";
 
             using (MySqlConnection connection = ConnectionPool.OpenConnection())

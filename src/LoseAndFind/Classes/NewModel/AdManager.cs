@@ -187,7 +187,7 @@ namespace LoseAndFind.Classes.NewModel
 
         public static Ad GetAdById(String advertisementId)
         {
-            if (!int.TryParse(advertisementId, out _)) // id нет или это не число: такого объявления нет
+            if (!int.TryParse(advertisementId, out int id)) // id нет или это не число: такого объявления нет
             {
                 return null;
             }
@@ -197,7 +197,7 @@ namespace LoseAndFind.Classes.NewModel
             {
                 using (MySqlCommand command = new MySqlCommand(sqlQuery, connection))
                 {
-                    command.Parameters.AddWithValue("@Id", int.Parse(advertisementId));
+                    command.Parameters.AddWithValue("@Id", id);
 
                     connection.Open();
                     using (MySqlDataReader reader = command.ExecuteReader())
